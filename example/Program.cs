@@ -1,0 +1,44 @@
+using System;
+using System.Windows.Forms;
+using ZenteRex;
+
+namespace Example
+{
+    static class Program
+    {
+        /// <summary>
+        /// Without arguments: the interactive window. With "commandfile [host]": runs the command
+        /// file and exits with its result.
+        /// </summary>
+        [STAThread]
+        static int Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            Form form = new Form();
+            form.Text = "FtpControl example";
+            form.ClientSize = new System.Drawing.Size(655, 457);
+            FtpControl ftp = new FtpControl();
+            ftp.Dock = DockStyle.Fill;
+            form.Controls.Add(ftp);
+            int result = 0;
+            if (args.Length > 0)
+            {
+                if (args.Length > 1)
+                {
+                    ftp.SetHost(args[1]);
+                }
+                ftp.MyEvent += (sender, e) =>
+                {
+                    if (e.State >= 0 || e.State == -3)
+                    {
+                        result = e.State;
+                        form.Close();
+                    }
+                };
+                form.Shown += (sender, e) => ftp.StartAutoMode(args[0]);
+            }
+            Application.Run(form);
+            return result;
+        }
+    }
+}
