@@ -1830,7 +1830,7 @@ namespace ZenteRex
             {
                 try
                 {
-                    DirectoryInfo dir = new DirectoryInfo(e.Node.FullPath);
+                    DirectoryInfo dir = new DirectoryInfo(CreateFullPath(e.Node));
                     // Add a node for each directory
                     if (dir != null)
                     {
@@ -1875,7 +1875,7 @@ namespace ZenteRex
         private void treeViewLocal_BeforeSelect(object sender, TreeViewCancelEventArgs e)
         {
             this.localPath.DriveDir = CreateFullPath(e.Node);
-            if (!this.localPath.DriveDir.EndsWith("\\"))
+            if (!this.localPath.DriveDir.EndsWith("\\") && !this.localPath.DriveDir.EndsWith("/"))
             {
                 this.localPath.DriveDir += "\\";
             }
@@ -1929,7 +1929,7 @@ namespace ZenteRex
             while (tn.Parent != null)
             {
                 tn = tn.Parent;
-                if(tn.Text.EndsWith("\\"))
+                if(tn.Text.EndsWith("\\") || tn.Text.EndsWith("/"))
                 {
                     s = tn.Text + s;
                 }
@@ -1954,7 +1954,7 @@ namespace ZenteRex
 
         string CreateFullName(PathControl p)
         {
-            if (p.DriveDir.EndsWith("\\"))
+            if (p.DriveDir.EndsWith("\\") || p.DriveDir.EndsWith("/"))
             {
                 return p.DriveDir + p.FName;
             }
@@ -2162,7 +2162,11 @@ namespace ZenteRex
             while (s != "")
             {
                 i = s.IndexOf("\\");
-                if (i > 0)
+                if (Loop1 && s.StartsWith("/"))
+                {
+                    i = 0; // Mono's drive "/" is the first segment
+                }
+                if (i >= 0)
                 {
                     if (Loop1)
                     {
