@@ -20,7 +20,8 @@ namespace Example
             FtpControl ftp = new FtpControl();
             ftp.Dock = DockStyle.Fill;
             form.Controls.Add(ftp);
-            int result = 0;
+            form.FormClosing += (sender, e) => ftp.Dispose();
+            int? result = null;
             if (args.Length > 0)
             {
                 if (args.Length > 1)
@@ -29,16 +30,16 @@ namespace Example
                 }
                 ftp.MyEvent += (sender, e) =>
                 {
-                    if (e.State >= 0 || e.State == -3)
+                    if (result == null && (e.State >= 0 || e.State == -3))
                     {
                         result = e.State;
-                        form.Close();
+                        form.BeginInvoke(new Action(form.Close));
                     }
                 };
                 form.Shown += (sender, e) => ftp.StartAutoMode(args[0]);
             }
             Application.Run(form);
-            return result;
+            return result ?? 0;
         }
     }
 }

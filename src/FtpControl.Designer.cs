@@ -6,6 +6,11 @@ namespace ZenteRex
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Timer_Active = true; // no tick may run once the handles are gone
+                timer2.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
