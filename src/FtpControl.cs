@@ -1652,7 +1652,7 @@ namespace ZenteRex
             StateMachine = (int)FtpBuf.FtpCmd.FILE_TRANS_OPEN;
             DataBuf.Command = (FtpBuf.FtpCmd)StateMachine;
             FileInfo fi = new FileInfo(LocalTrans.Name);
-            if ((Capabilities & (int)FtpBuf.FtpFunctions.FTP_FUNC_64BITFILESIZE) > 0)
+            if ((Capabilities & (int)FtpBuf.FtpFunctions.FTP_FUNC_64BITFILESIZE) > 0 && fi.Exists)
             {
                 DataBuf.Size = (uint)fi.Length;
             }
