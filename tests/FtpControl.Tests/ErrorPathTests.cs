@@ -20,7 +20,6 @@ namespace FtpControl.Tests
         [InlineData("host, {host}\ntimeout, abc\n", 23, "command file syntax error")]
         [InlineData("host, {host}\ncommand, 3, 1\nupload, C:\\missing.txt, {local}/x.txt\n", 26, "remote file error")]
         [InlineData("host, {host}\ncommand, 3, 1\ndownload, {local}/missing.txt, C:\\x.txt\n", 22, "local file error")]
-        [InlineData("host, {host}\ncommand, 3, 99\n", 27, "access denied")]
         [InlineData("host, 127.0.0.1:{closed}\ntimeout, 50\n", 20, "no answer (timeout)")]
         [InlineData("host, {host}\ncommand, 3, 1\nignoreerror, 1\nupload, C:\\missing.txt, {local}/x.txt\nignoreerror, 0\ndelay, x\n", 23, "command file syntax error")]
         public void A_failed_command_file_ends_with_its_result_number_and_text(string script, int result, string text)

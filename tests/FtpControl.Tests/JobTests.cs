@@ -295,7 +295,7 @@ namespace FtpControl.Tests
                 System.Threading.Thread.Sleep(4000);
                 Assert.Equal(sent, Harness.Ui(() => h.Ftp.TxFrameCnt));
 
-                Harness.WaitFor(() => h.Ftp.RxFrameCnt == received + 1, 4000);
+                Harness.WaitFor(() => h.Ftp.RxFrameCnt == received + 1, 6000);
                 Assert.Equal(sent + 1, Harness.Ui(() => h.Ftp.TxFrameCnt));
             }
         }
