@@ -23,8 +23,30 @@ namespace Aldario.Com.Services
 
         public CallbackHandler CallbackFunction { get; set; }
 
-        public abstract bool Open(string name, int value);
+        /// <summary>
+        /// Opens the channel and starts receiving. False when it can't be opened.
+        /// </summary>
+        public bool Open(string name, int value)
+        {
+            try
+            {
+                Connect(name, value);
+            }
+            catch (Exception)
+            {
+                Free();
+                return false;
+            }
+            StartReceiving();
+            return true;
+        }
+
         public abstract void SendBytes(byte[] buf, int count);
+
+        /// <summary>
+        /// Opens the socket or port; throws when it can't.
+        /// </summary>
+        protected abstract void Connect(string name, int value);
 
         /// <summary>
         /// Reads into buf at offset, at most count bytes. Returns the count read, 0 when nothing
@@ -33,7 +55,7 @@ namespace Aldario.Com.Services
         protected abstract int Receive(byte[] buf, int offset, int count);
         protected abstract void Free();
 
-        protected void StartReceiving()
+        void StartReceiving()
         {
             running = true;
             receiveThread = new Thread(ReceiveLoop) { IsBackground = true, Name = GetType().Name };

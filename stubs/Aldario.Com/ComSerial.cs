@@ -15,24 +15,13 @@ namespace Aldario.Com.Services
         }
 
         /// <summary>
-        /// Opens the named port at this baud rate, no parity, one stop bit. False when it can't
-        /// be opened.
+        /// The named port at this baud rate, no parity, one stop bit.
         /// </summary>
-        public override bool Open(string portName, int baud)
+        protected override void Connect(string portName, int baud)
         {
-            try
-            {
-                port = new SerialPort(portName, baud, Parity.None, dataBits, StopBits.One);
-                port.ReadTimeout = ReadTimeoutMs;
-                port.Open();
-            }
-            catch (Exception)
-            {
-                Free();
-                return false;
-            }
-            StartReceiving();
-            return true;
+            port = new SerialPort(portName, baud, Parity.None, dataBits, StopBits.One);
+            port.ReadTimeout = ReadTimeoutMs;
+            port.Open();
         }
 
         public override void SendBytes(byte[] buf, int count)

@@ -14,32 +14,22 @@ namespace Aldario.Com.Services
         }
 
         /// <summary>
-        /// Opens UDP to host:port. False for an empty or unresolvable host.
+        /// UDP to host:port; an empty or unresolvable host throws.
         /// </summary>
-        public override bool Open(string host, int port)
+        protected override void Connect(string host, int port)
         {
             if (string.IsNullOrEmpty(host))
             {
-                return false;
+                throw new ArgumentException("no host");
             }
-            try
+            IPAddress address;
+            if (!IPAddress.TryParse(host, out address))
             {
-                IPAddress address;
-                if (!IPAddress.TryParse(host, out address))
-                {
-                    address = Array.Find(Dns.GetHostAddresses(host), a => a.AddressFamily == AddressFamily.InterNetwork);
-                }
-                socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-                socket.ReceiveTimeout = ReadTimeoutMs;
-                socket.Connect(new IPEndPoint(address, port));
+                address = Array.Find(Dns.GetHostAddresses(host), a => a.AddressFamily == AddressFamily.InterNetwork);
             }
-            catch (Exception)
-            {
-                Free();
-                return false;
-            }
-            StartReceiving();
-            return true;
+            socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            socket.ReceiveTimeout = ReadTimeoutMs;
+            socket.Connect(new IPEndPoint(address, port));
         }
 
         public override void SendBytes(byte[] buf, int count)
