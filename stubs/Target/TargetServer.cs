@@ -258,20 +258,22 @@ namespace Target
                     reply.ToBuf();
                     break;
                 case Cmd.FILE_TRANS_DELETE:
-                    if (!File.Exists(LocalPath(text)))
+                    string doomed = LocalPath(text);
+                    if (!File.Exists(doomed))
                     {
                         return Rsp.FILE_TRANS_ERR_FILE_REMOTE;
                     }
-                    File.Delete(LocalPath(text));
+                    File.Delete(doomed);
                     reply.ToBuf();
                     break;
                 case Cmd.FILE_TRANS_RENAME:
                     string[] names = text.Split('\0');
-                    if (names.Length < 2 || !File.Exists(LocalPath(names[0])))
+                    string from = names.Length < 2 ? null : LocalPath(names[0]);
+                    if (from == null || !File.Exists(from))
                     {
                         return Rsp.FILE_TRANS_ERR_FILE_REMOTE;
                     }
-                    File.Move(LocalPath(names[0]), LocalPath(names[1]));
+                    File.Move(from, LocalPath(names[1]));
                     reply.ToBuf();
                     break;
                 default:
