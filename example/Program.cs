@@ -16,8 +16,8 @@ namespace Example
             Application.EnableVisualStyles();
             Form form = new Form();
             form.Text = "FtpControl example";
-            form.ClientSize = new System.Drawing.Size(655, 457);
             FtpControl ftp = new FtpControl();
+            form.ClientSize = ftp.Size;
             ftp.Dock = DockStyle.Fill;
             form.Controls.Add(ftp);
             form.FormClosing += (sender, e) => ftp.Dispose();
