@@ -49,8 +49,8 @@ namespace FtpControl.Tests
             Ui(() =>
             {
                 Close();
-                Form = new Form { ClientSize = new System.Drawing.Size(655, 457) };
                 Ftp = new ZenteRex.FtpControl { Dock = DockStyle.Fill };
+                Form = new Form { ClientSize = Ftp.Size };
                 Form.Controls.Add(Ftp);
                 Form.Show();
             });
