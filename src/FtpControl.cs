@@ -433,10 +433,6 @@ namespace ZenteRex
                 this.StateMachine = (int)FtpBuf.FtpCmd.FILE_TRANS_DISCONNECT; // trigger disconnect
                 TxFrameCnt = RxFrameCnt = 0;
                 LocalTrans.CloseAccess();
-                if (AutoState == AUTO_RESULT_BUSY)
-                {
-                    StateMachine = (int)FtpBuf.FtpCmd.FILE_TRANS_REMOTECMDINTERPRETER;
-                }
                 return;
             }
             combobox_connection.Text = combobox_connection.Text.Trim();
@@ -516,6 +512,13 @@ namespace ZenteRex
                 }
                 else
                 {
+                    // the script ends here, as after any other batch error
+                    if (this.CmdStream != null)
+                    {
+                        CmdStream.Close();
+                        CmdStream = null;
+                    }
+                    StateMachine = 0;
                     SetAutoState(21, combobox_connection.Text);
                 }
             }
@@ -587,6 +590,11 @@ namespace ZenteRex
                                 // the result stored while the disconnect was sent. The result file
                                 // was already written and its name cleared on the first call.
                                 SetAutoState(AutoState, "");
+                            }
+                            // a "host" line that disconnected goes on with the next line
+                            if (AutoState == AUTO_RESULT_BUSY)
+                            {
+                                StateMachine = (int)FtpBuf.FtpCmd.FILE_TRANS_REMOTECMDINTERPRETER;
                             }
                             button_connection.Text = "CONNECT";
                         }

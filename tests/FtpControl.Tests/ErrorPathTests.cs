@@ -18,6 +18,7 @@ namespace FtpControl.Tests
         [Theory]
         [InlineData("host, nohost.invalid\n", 21, "host not available")]
         [InlineData("host, {host}\ntimeout, abc\n", 23, "command file syntax error")]
+        [InlineData("host, {host}\ncommand, 3, 1\nhost, {host}\nupload, C:\\x.txt, {local}/x.txt\n", 21, "host not available")]
         [InlineData("host, {host}\ncommand, 3, 1\nupload, C:\\missing.txt, {local}/x.txt\n", 26, "remote file error")]
         [InlineData("host, {host}\ncommand, 3, 1\ndownload, {local}/missing.txt, C:\\x.txt\n", 22, "local file error")]
         [InlineData("host, 127.0.0.1:{closed}\ntimeout, 50\n", 20, "no answer (timeout)")]
@@ -31,6 +32,8 @@ namespace FtpControl.Tests
                     script.Replace("{host}", h.Host).Replace("{local}", h.Local).Replace("{closed}", ClosedPort().ToString());
                 Assert.Equal(result, h.RunBatch(script));
                 Assert.Equal(new[] { result.ToString(), text }, File.ReadAllLines(Path.Combine(h.Root, "result.txt")).Take(2));
+                Thread.Sleep(300); // the script has ended: no later line changes the result
+                Assert.Equal(new[] { result }, Harness.Ui(() => h.Results.ToArray()));
             }
         }
 

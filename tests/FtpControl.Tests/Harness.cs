@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -27,6 +28,10 @@ namespace FtpControl.Tests
         public readonly TargetServer Target;
         public Form Form;
         public ZenteRex.FtpControl Ftp;
+        /// <summary>
+        /// Every final MyEvent state of the control, in order.
+        /// </summary>
+        public readonly List<int> Results = new List<int>();
 
         public Harness(uint? password = null)
         {
@@ -50,6 +55,13 @@ namespace FtpControl.Tests
             {
                 Close();
                 Ftp = new ZenteRex.FtpControl { Dock = DockStyle.Fill };
+                Ftp.MyEvent += (sender, e) =>
+                {
+                    if (e.State >= 0 || e.State == -3)
+                    {
+                        Results.Add(e.State);
+                    }
+                };
                 Form = new Form { ClientSize = Ftp.Size };
                 Form.Controls.Add(Ftp);
                 Form.Show();
@@ -251,24 +263,17 @@ namespace FtpControl.Tests
         {
             string file = Path.Combine(Root, "commands.txt");
             File.WriteAllText(file, commands);
-            int result = int.MinValue;
+            Results.Clear();
             Post(() =>
             {
-                Ftp.MyEvent += (sender, e) =>
-                {
-                    if (result == int.MinValue && (e.State >= 0 || e.State == -3))
-                    {
-                        result = e.State;
-                    }
-                };
                 if (host != null)
                 {
                     Ftp.SetHost(host);
                 }
                 Ftp.StartAutoMode(file);
             });
-            WaitFor(() => result != int.MinValue, 20000);
-            return result;
+            WaitFor(() => Results.Count > 0, 20000);
+            return Results[0];
         }
     }
 }
