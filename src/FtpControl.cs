@@ -457,39 +457,48 @@ namespace ZenteRex
             s = this.combobox_connection.Text.ToUpper();
             // Text containing "COM" opens a serial port ("COMx:baud", default 38400). Anything
             // else is "address:port" over UDP, default port 8002. A non-numeric baud or port
-            // throws from int.Parse.
-            if (s.IndexOf("COM") > -1)
+            // throws from int.Parse: a click then finds no channel, a command file ends with a
+            // syntax error.
+            try
             {
-                this.ComChannel = new ComSerial(100, 2048, 8);
-                this.ComChannel.CallbackFunction = new CallbackHandler(OnResponseReceived);
-                i = s.IndexOf(":");
-                if (i > -1)
+                if (s.IndexOf("COM") > -1)
                 {
-                    i2 = int.Parse(s.Substring(i + 1).Trim());
-                    s = s.Remove(i);
+                    this.ComChannel = new ComSerial(100, 2048, 8);
+                    this.ComChannel.CallbackFunction = new CallbackHandler(OnResponseReceived);
+                    i = s.IndexOf(":");
+                    if (i > -1)
+                    {
+                        i2 = int.Parse(s.Substring(i + 1).Trim());
+                        s = s.Remove(i);
+                    }
+                    else { i2 = 38400; } // default baudrate
+                    if (!this.ComChannel.Open(s, i2))
+                    {
+                        this.ComChannel = null;
+                    }
                 }
-                else { i2 = 38400; } // default baudrate
-                if (!this.ComChannel.Open(s, i2))
+                else
                 {
-                    this.ComChannel = null;
+                    this.ComChannel = new ComUDP(100, 2048);
+                    this.ComChannel.CallbackFunction = new CallbackHandler(OnResponseReceived);
+                    i = s.IndexOf(":");
+                    if (i > -1)
+                    {
+                        i2 = int.Parse(s.Substring(i + 1).Trim());
+                        s = s.Remove(i);
+                    }
+                    else { i2 = 8002; } // default port
+
+                    if (!this.ComChannel.Open(s, i2))
+                    {
+                        this.ComChannel = null;
+                    }
                 }
             }
-            else
+            catch (Exception)
             {
-                this.ComChannel = new ComUDP(100, 2048);
-                this.ComChannel.CallbackFunction = new CallbackHandler(OnResponseReceived);
-                i = s.IndexOf(":");
-                if (i > -1)
-                {
-                    i2 = int.Parse(s.Substring(i + 1).Trim());
-                    s = s.Remove(i);
-                }
-                else { i2 = 8002; } // default port
-
-                if (!this.ComChannel.Open(s, i2))
-                {
-                    this.ComChannel = null;
-                }
+                this.ComChannel = null; // not opened
+                if (AutoState != AUTO_RESULT_INACTIVE) { throw; } // ends the command file
             }
             if (this.ComChannel != null)
             {

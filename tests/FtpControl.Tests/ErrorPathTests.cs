@@ -18,6 +18,7 @@ namespace FtpControl.Tests
         [Theory]
         [InlineData("host, nohost.invalid\n", 21, "host not available")]
         [InlineData("host, {host}\ntimeout, abc\n", 23, "command file syntax error")]
+        [InlineData("host, 127.0.0.1:abc\n", 23, "command file syntax error")]
         [InlineData("host, {host}\ncommand, 3, 1\nhost, {host}\nupload, C:\\x.txt, {local}/x.txt\n", 21, "host not available")]
         [InlineData("host, {host}\ncommand, 3, 1\nupload, C:\\missing.txt, {local}/x.txt\n", 26, "remote file error")]
         [InlineData("host, {host}\ncommand, 3, 1\ndownload, {local}/missing.txt, C:\\x.txt\n", 22, "local file error")]
@@ -101,6 +102,9 @@ namespace FtpControl.Tests
         {
             using (Harness h = new Harness(password: 1))
             {
+                h.Click("button_connection");
+                Assert.Equal("FATAL ERROR: Communication channel not available", Harness.Answer<InputBox1>());
+                Harness.Ui(() => h.Get<System.Windows.Forms.ComboBox>("combobox_connection").Text = "127.0.0.1:abc");
                 h.Click("button_connection");
                 Assert.Equal("FATAL ERROR: Communication channel not available", Harness.Answer<InputBox1>());
 
