@@ -208,6 +208,7 @@ namespace ZenteRex
                         }
                     }
                     rk.SetValue("LocalPath", localPath.DriveDir);
+                    rk.Close();
                 }
             }
             catch (Exception) 
@@ -987,6 +988,11 @@ namespace ZenteRex
                                 }
                                 else
                                 {
+                                    if (this.CmdStream != null)
+                                    {
+                                        CmdStream.Close();
+                                        CmdStream = null;
+                                    }
                                     SetAutoState(25, LocalTrans.Offset.ToString());
                                 }
                                 break;
@@ -1101,6 +1107,11 @@ namespace ZenteRex
                         {
                             MyDialog.ExecuteDialog(MessageBoxButtons.OK, MessageBoxIcon.Hand, "ERROR", "Error local file access");
                             break;
+                        }
+                        if (this.CmdStream != null)
+                        {
+                            CmdStream.Close();
+                            CmdStream = null;
                         }
                         SetAutoState(25, LocalTrans.Offset.ToString());
                         break;
@@ -1688,8 +1699,6 @@ namespace ZenteRex
         }
         private void button_remote_delete_Click(object sender, EventArgs e)
         {
-            string remotefile = CreateFullName(remotePath);
-
             if (remotePath.FName == "")
             {
                 MyDialog.ExecuteDialog(MessageBoxButtons.OK, MessageBoxIcon.Exclamation, "INFO", "Select remote file first");
@@ -1699,6 +1708,7 @@ namespace ZenteRex
             {
                 remotePath.FName = "";
             }
+            string remotefile = CreateFullName(remotePath);
             if (DialogResult.OK != MyDialog.ExecuteDialog(MessageBoxButtons.OKCancel, MessageBoxIcon.Question, remotefile, "Delete remote file ?"))
             {
                 return;
@@ -1715,7 +1725,6 @@ namespace ZenteRex
 
         private void button_remote_rename_Click(object sender, EventArgs e)
         {
-            string FullName = CreateFullName(remotePath);
             if (remotePath.FName == "")
             {
                 MyDialog.ExecuteDialog(MessageBoxButtons.OK, MessageBoxIcon.Exclamation, "INFO", "Select remote file first");
@@ -1725,6 +1734,7 @@ namespace ZenteRex
             {
                 remotePath.FName = "";
             }
+            string FullName = CreateFullName(remotePath);
             if (DialogResult.OK != MyDialog.ExecuteDialog(MessageBoxButtons.OKCancel, MessageBoxIcon.None, FullName, "Enter new file name", remotePath.FName))
             {
                 return;
@@ -2195,11 +2205,12 @@ namespace ZenteRex
                         n = s.Substring(0, i);
                     }
                     s = s.Substring(i + 1, s.Length - i - 1);
+                    tvce = null;
                     for (i2 = 0; i2 < tn.Count; i2++)
                     {
-                        tsn = tn[i2];
-                        if (n == tsn.Text)
+                        if (n == tn[i2].Text)
                         {
+                            tsn = tn[i2];
                             tvce = new TreeViewCancelEventArgs(tsn, false, TreeViewAction.Expand);
                             treeViewLocal_BeforeExpand(this, tvce);
                             tn = tsn.Nodes;
@@ -2207,6 +2218,7 @@ namespace ZenteRex
                         }
 
                     }
+                    if (tvce == null) { break; } // folder gone: the last one found is selected
                 }
             }
             treeViewLocal.SelectedNode = tsn;
