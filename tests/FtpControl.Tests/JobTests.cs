@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -27,6 +28,11 @@ namespace FtpControl.Tests
                 h.Click("button_connection");
                 Harness.WaitFor(() => h.Get<Button>("button_connection").Text == "CONNECT");
                 Assert.Empty(h.Nodes("treeViewRemote"));
+
+                // closing the host disposes the control, and with it the tick timer
+                Harness.Ui(() => h.Form.Close());
+                System.Threading.Timer timer = (System.Threading.Timer)typeof(ZenteRex.FtpControl).GetField("timer2", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(h.Ftp);
+                Assert.Throws<ObjectDisposedException>(() => timer.Change(0, 10));
             }
         }
 
