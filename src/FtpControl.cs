@@ -104,10 +104,10 @@ namespace ZenteRex
         InputBox1 MyDialog = new InputBox1();
 
         /// <summary>
-        /// Sets the batch result. Values &gt;= 0 are final: they are written once to the result
-        /// file (number, text, optional detail) and the file name is cleared. If the channel is
-        /// still open, a disconnect is sent first, and MyEvent is raised when the timer finishes
-        /// that disconnect. Failures writing the file are ignored.
+        /// Sets the batch result. Values &gt;= 0 are final: they end the command file, and they are
+        /// written once to the result file (number, text, optional detail) and the file name is
+        /// cleared. If the channel is still open, a disconnect is sent first, and MyEvent is raised
+        /// when the timer finishes that disconnect. Failures writing the file are ignored.
         /// </summary>
         void SetAutoState(int NewState, string ErrDescription)
         {
@@ -128,6 +128,14 @@ namespace ZenteRex
                     ResultFileName = "";
                 }
                 catch { }
+            }
+
+            // a final result ends the script that is still running
+            if (NewState >= 0 && CmdStream != null)
+            {
+                CmdStream.Close();
+                CmdStream = null;
+                StateMachine = 0;
             }
 
             // send a disconnect to the target when a result is set and the channel is open
@@ -522,13 +530,6 @@ namespace ZenteRex
                 }
                 else
                 {
-                    // the script ends here, as after any other batch error
-                    if (this.CmdStream != null)
-                    {
-                        CmdStream.Close();
-                        CmdStream = null;
-                    }
-                    StateMachine = 0;
                     SetAutoState(21, combobox_connection.Text);
                 }
             }
@@ -988,11 +989,6 @@ namespace ZenteRex
                                 }
                                 else
                                 {
-                                    if (this.CmdStream != null)
-                                    {
-                                        CmdStream.Close();
-                                        CmdStream = null;
-                                    }
                                     SetAutoState(25, LocalTrans.Offset.ToString());
                                 }
                                 break;
@@ -1107,11 +1103,6 @@ namespace ZenteRex
                         {
                             MyDialog.ExecuteDialog(MessageBoxButtons.OK, MessageBoxIcon.Hand, "ERROR", "Error local file access");
                             break;
-                        }
-                        if (this.CmdStream != null)
-                        {
-                            CmdStream.Close();
-                            CmdStream = null;
                         }
                         SetAutoState(25, LocalTrans.Offset.ToString());
                         break;

@@ -35,6 +35,7 @@ namespace FtpControl.Tests
                 Assert.Equal(new[] { result.ToString(), text }, File.ReadAllLines(Path.Combine(h.Root, "result.txt")).Take(2));
                 Thread.Sleep(300); // the script has ended: no later line changes the result
                 Assert.Equal(new[] { result }, Harness.Ui(() => h.Results.ToArray()));
+                Assert.True(Harness.Ui(() => h.Idle()));
             }
         }
 
@@ -43,13 +44,8 @@ namespace FtpControl.Tests
         {
             using (Harness h = new Harness())
             {
-                int result = int.MinValue;
-                Harness.Ui(() =>
-                {
-                    h.Ftp.MyEvent += (sender, e) => result = e.State;
-                    h.Ftp.StartAutoMode(Path.Combine(h.Root, "missing.txt"));
-                });
-                Assert.Equal(22, result);
+                Harness.Ui(() => h.Ftp.StartAutoMode(Path.Combine(h.Root, "missing.txt")));
+                Assert.Equal(new[] { 22 }, Harness.Ui(() => h.Results.ToArray()));
 
                 Assert.Equal(-3, h.RunBatch("resultfile, " + h.Root + "\\result.txt\nhost, " + h.Host + "\nexit\ndelete, x, C:\\x.txt\n"));
                 Assert.False(File.Exists(Path.Combine(h.Root, "result.txt")));
