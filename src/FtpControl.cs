@@ -269,7 +269,7 @@ namespace ZenteRex
                     DataBuf.ToBuf();
                     TimeoutCounter = 0;
                     RetryCnt = 1;
-                    this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                    this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     Thread.Sleep(1000); // give the PLC a chance to read the disconnect command
                 }
                 this.ComChannel.Close();
@@ -336,11 +336,11 @@ namespace ZenteRex
         public void ToFatDT(DateTime dt, ref UInt16 FatDate, ref UInt16 FatTime)
         {
             FatDate = (UInt16)((dt.Year - 1980) << 9); // FAT= 1980
-                FatDate = (UInt16)(FatDate + (UInt16)(dt.Month << 5));
-                FatDate = (UInt16)(FatDate + (UInt16)dt.Day);
-                FatTime = (UInt16)(dt.Hour << 11);
-                FatTime = (UInt16)(FatTime + (UInt16)(dt.Minute << 5));
-                FatTime = (UInt16)(FatTime + (UInt16)(dt.Second >> 1));
+            FatDate = (UInt16)(FatDate + (dt.Month << 5));
+            FatDate = (UInt16)(FatDate + dt.Day);
+            FatTime = (UInt16)(dt.Hour << 11);
+            FatTime = (UInt16)(FatTime + (dt.Minute << 5));
+            FatTime = (UInt16)(FatTime + (dt.Second >> 1));
         }
 
         private void local_refresh()
@@ -641,7 +641,7 @@ namespace ZenteRex
                             // Resends the unchanged frame still held in DataBuf.buf. No state may
                             // build a new frame into DataBuf while a reply is pending.
                             TimeoutCounter = 0;
-                            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                         }
                     }
                 }
@@ -666,7 +666,7 @@ namespace ZenteRex
                             StateMachine = (int)FtpBuf.FtpCmd.FILE_TRANS_KEEPALIVE | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                             TimeoutCounter = 0;
                             RetryCnt = MAX_RETRY_CNT;
-                            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                          }
                     }
                     break;
@@ -680,7 +680,7 @@ namespace ZenteRex
                     StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                     TimeoutCounter = 0;
                     RetryCnt = MAX_RETRY_CNT;
-                    this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                    this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     break;
                 case (int)FtpBuf.FtpCmd.FILE_TRANS_SHUTDOWN:
                     this.button_connection.Text = "DISCONNECT";
@@ -695,7 +695,7 @@ namespace ZenteRex
                     StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                     TimeoutCounter = 0;
                     RetryCnt = MAX_RETRY_CNT;
-                    this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                    this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     break;
                 // Login is skipped when the password box is empty. Otherwise the password goes out
                 // as command 3, its value parsed as decimal or hex; text that cannot be parsed
@@ -721,7 +721,7 @@ namespace ZenteRex
                     StateMachine |= (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                     TimeoutCounter = 0;
                     RetryCnt = MAX_RETRY_CNT;
-                    this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                    this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     break;
                 case (int)FtpBuf.FtpCmd.FILE_TRANS_GETFILELIST:
                     DataBuf.Command = (FtpBuf.FtpCmd)StateMachine;
@@ -749,7 +749,7 @@ namespace ZenteRex
                     StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                     TimeoutCounter = 0;
                     RetryCnt = MAX_RETRY_CNT;
-                    this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                    this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     break;
                 case (int)FtpBuf.FtpCmd.FILE_TRANS_READMULTIDIR:
                     DataBuf.Command = (FtpBuf.FtpCmd)StateMachine;
@@ -762,7 +762,7 @@ namespace ZenteRex
                     StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                     TimeoutCounter = 0;
                     RetryCnt = MAX_RETRY_CNT;
-                    this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                    this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     break;
                 case 0x81:  // directory entries received
                     // A reply longer than the 16-byte header holds entries, and another batch is
@@ -807,7 +807,7 @@ namespace ZenteRex
                                 x++;
                                 DataBuf.Size += (uint)(DataBuf.buf[x] << 8);
                                 x++;
-                                DataBuf.Size += (uint)(DataBuf.buf[x]);
+                                DataBuf.Size += DataBuf.buf[x];
                                 x++;
                                 DataBuf.Date = (UInt16)(DataBuf.buf[x] << 8);
                                 x++;
@@ -908,7 +908,7 @@ namespace ZenteRex
                         StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                         TimeoutCounter = 0;
                         RetryCnt = MAX_RETRY_CNT;
-                        this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                        this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     }
                     break;
                 // The open reply for a transfer. With LocalTrans.Write the remote file is copied
@@ -965,7 +965,7 @@ namespace ZenteRex
                     StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                     TimeoutCounter = 0;
                     RetryCnt = MAX_RETRY_CNT;
-                    this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                    this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     break;
                 case 0x82: // file data received
                     try
@@ -1020,7 +1020,7 @@ namespace ZenteRex
                             StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                             TimeoutCounter = 0;
                             RetryCnt = MAX_RETRY_CNT;
-                            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
 
                             // update local dir
                             local_refresh();
@@ -1037,7 +1037,7 @@ namespace ZenteRex
                     // The chunk is the smaller of the target's frame limit and FTP_MAX_DATABUF,
                     // less the 16-byte header. With a limit of 1024, each frame carries up to 1008
                     // file bytes.
-                    i = (int)DataBuf.RemoteLen;
+                    i = DataBuf.RemoteLen;
                     if (i > (int)FtpBuf.FtpByteConst.FTP_MAX_DATABUF)
                     {
                         i = (int)FtpBuf.FtpByteConst.FTP_MAX_DATABUF;
@@ -1060,7 +1060,7 @@ namespace ZenteRex
                             StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                             TimeoutCounter = 0;
                             RetryCnt = MAX_RETRY_CNT;
-                            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                         }
                         else
                         {
@@ -1080,7 +1080,7 @@ namespace ZenteRex
                             StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                             TimeoutCounter = 0;
                             RetryCnt = MAX_RETRY_CNT;
-                            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                         }
                     }
                     catch
@@ -1139,7 +1139,7 @@ namespace ZenteRex
                     StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                     TimeoutCounter = 0;
                     RetryCnt = MAX_RETRY_CNT;
-                    this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                    this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     break;
                 case 0x87: // command result received
                     // The command result is returned in Size and displayed through the TxFrameCnt
@@ -1180,7 +1180,7 @@ namespace ZenteRex
                     TimeoutCounter = 0;
                     // Disconnect gets a single try: one missing reply closes the channel.
                     RetryCnt = 1;
-                    this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                    this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                     break;
                 // Batch mode reads one command file line per pass. Each line has the form "key,
                 // arguments"; text after ';' is a remark. Key matching ignores case. Commands that
@@ -1383,7 +1383,7 @@ namespace ZenteRex
                             StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
                             TimeoutCounter = 0;
                             RetryCnt = MAX_RETRY_CNT;
-                            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+                            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
                             break;
                         }
                     }
@@ -1537,7 +1537,7 @@ namespace ZenteRex
                 case (int)FtpBuf.FtpCmd.FILE_TRANS_READMULTIDIR:
                     // Entry and data bytes go into DataBuf.buf at the same 0x10 offset they had in
                     // the received frame. The parsing states then read them from there.
-                    Array.Copy(sr.buf, 0x10, DataBuf.buf, 0x10, (int)DataBuf.FrameLen - 0x10);
+                    Array.Copy(sr.buf, 0x10, DataBuf.buf, 0x10, DataBuf.FrameLen - 0x10);
                     StateMachine = 0x81; // directory entries received
                     break;
                 case (int)FtpBuf.FtpCmd.FILE_TRANS_FTP_CLOSE:
@@ -1548,7 +1548,7 @@ namespace ZenteRex
                     StateMachine = 0x83; // remote file opened
                     break;
                 case (int)FtpBuf.FtpCmd.FILE_TRANS_WRITE:
-                    Array.Copy(sr.buf, 0x10, DataBuf.buf, 0x10, (int)DataBuf.FrameLen - 0x10);
+                    Array.Copy(sr.buf, 0x10, DataBuf.buf, 0x10, DataBuf.FrameLen - 0x10);
                     StateMachine = 0x82; // file data received
                     break;
                 case (int)FtpBuf.FtpCmd.FILE_TRANS_CLOSE:
@@ -1640,7 +1640,7 @@ namespace ZenteRex
             RetryCnt = MAX_RETRY_CNT;
            
             SwitchControls(false);
-            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
         }
 
         private void button_local_transfer_Click(object sender, EventArgs e)
@@ -1686,7 +1686,7 @@ namespace ZenteRex
             TimeoutCounter = 0;
             RetryCnt = MAX_RETRY_CNT;
             SwitchControls(false);
-            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
         }
         private void button_remote_delete_Click(object sender, EventArgs e)
         {
@@ -1711,7 +1711,7 @@ namespace ZenteRex
             StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
             TimeoutCounter = 0;
             RetryCnt = MAX_RETRY_CNT;
-            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
         }
 
         private void button_remote_rename_Click(object sender, EventArgs e)
@@ -1743,7 +1743,7 @@ namespace ZenteRex
             StateMachine = (int)DataBuf.Command | (int)FtpBuf.FtpCmd.FILE_TRANS_WAIT_REPLY;
             TimeoutCounter = 0;
             RetryCnt = MAX_RETRY_CNT;
-            this.ComChannel.SendBytes(DataBuf.buf, (int)DataBuf.FrameLen);
+            this.ComChannel.SendBytes(DataBuf.buf, DataBuf.FrameLen);
         }
 
         private void button_remote_refresh_Click(object sender, EventArgs e)
