@@ -306,7 +306,7 @@ namespace ZenteRex
             }
             catch
             {
-                SetAutoState(22, ""); // File not Found, File not useable (Attribut/sharing)
+                SetAutoState((int)FtpBuf.FtpReqRsp.FILE_TRANS_ERR_FILE_LOCAL, ""); // File not Found, File not useable (Attribut/sharing)
                 CmdStream = null;
             }
         }
@@ -472,7 +472,7 @@ namespace ZenteRex
             {
                 if (s.IndexOf("COM") > -1)
                 {
-                    this.ComChannel = new ComSerial(100, 2048, 8);
+                    this.ComChannel = new ComSerial(100, (int)FtpBuf.FtpByteConst.FTP_MAX_DATABUF, 8);
                     this.ComChannel.CallbackFunction = new CallbackHandler(OnResponseReceived);
                     i = s.IndexOf(":");
                     if (i > -1)
@@ -488,7 +488,7 @@ namespace ZenteRex
                 }
                 else
                 {
-                    this.ComChannel = new ComUDP(100, 2048);
+                    this.ComChannel = new ComUDP(100, (int)FtpBuf.FtpByteConst.FTP_MAX_DATABUF);
                     this.ComChannel.CallbackFunction = new CallbackHandler(OnResponseReceived);
                     i = s.IndexOf(":");
                     if (i > -1)
@@ -530,7 +530,7 @@ namespace ZenteRex
                 }
                 else
                 {
-                    SetAutoState(21, combobox_connection.Text);
+                    SetAutoState((int)FtpBuf.FtpReqRsp.FILE_TRANS_HOST, combobox_connection.Text);
                 }
             }
         } // end of button_connection_Click
@@ -687,8 +687,8 @@ namespace ZenteRex
                     DataBuf.Command = (FtpBuf.FtpCmd)StateMachine;
                     // The frame size offered to the target. Its answer sets the upload chunk size
                     // (RemoteLen).
-                    DataBuf.Size = 0x800;
-                    DataBuf.Pos = 0x800;
+                    DataBuf.Size = (uint)FtpBuf.FtpByteConst.FTP_MAX_DATABUF;
+                    DataBuf.Pos = (uint)FtpBuf.FtpByteConst.FTP_MAX_DATABUF;
                     DataBuf.ToBuf();
                     label_remote.Text = "";
                     TxFrameCnt++;
@@ -2117,11 +2117,10 @@ namespace ZenteRex
             {
                 switch (e.KeyValue)
                 {
-                    // Key code 45 is Insert (rename) and 46 is Delete.
-                    case 45: // INS
+                    case (int)Keys.Insert: // INS
                         this.button_remote_rename_Click(sender, e);
                         break;
-                    case 46: // DEL
+                    case (int)Keys.Delete: // DEL
                         this.button_remote_delete_Click(sender, e);
                         break;
                 }
@@ -2135,7 +2134,7 @@ namespace ZenteRex
 
         private void textBoxRemoteMask_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == (char)13)
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 e.Handled = true;
                 button_remote_refresh_Click(sender, e);
@@ -2144,7 +2143,7 @@ namespace ZenteRex
 
         private void textBoxLocalMask_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == (char)13)
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 e.Handled = true;
                 button_local_refresh_Click(sender, e);
