@@ -123,7 +123,7 @@ namespace ZenteRex
                     StreamWriter Sw = new StreamWriter(ResultFileName);
                     Sw.WriteLine(NewState.ToString());
                     Sw.WriteLine(DataBuf.ErrorToString(NewState));
-                    { if (ErrDescription != "") Sw.WriteLine(ErrDescription); }
+                    if (ErrDescription != "") { Sw.WriteLine(ErrDescription); }
                     Sw.Close();
                     ResultFileName = "";
                 }
@@ -1152,7 +1152,6 @@ namespace ZenteRex
                     StateMachine = 0;
                     break;
                 case (int)FtpBuf.FtpCmd.FILE_TRANS_ERR_REPLY:
-                    string ErrDescription = "";
                     groupBox_remote.Text = "remote : " + DataBuf.ErrorToString((int)DataBuf.ReqRsp);
                     LocalTrans.CloseAccess();
                     StateMachine = 0;
@@ -1170,7 +1169,7 @@ namespace ZenteRex
                             CmdStream.Close();
                             CmdStream = null;
                         }
-                        SetAutoState((int)DataBuf.ReqRsp, ErrDescription);
+                        SetAutoState((int)DataBuf.ReqRsp, "");
                     }
                     break;
                 case (int)FtpBuf.FtpCmd.FILE_TRANS_DISCONNECT:
@@ -1882,7 +1881,7 @@ namespace ZenteRex
                 array = System.IO.Directory.GetLogicalDrives();
 
             }
-            catch { array.SetValue("Exception building drive list !", 0); }
+            catch { array[0] = "Exception building drive list !"; }
 
             for (i = 0; i < array.Length; i++)
             {
