@@ -2170,24 +2170,24 @@ namespace ZenteRex
             TreeViewCancelEventArgs tvce;
             TreeNode tsn = null;
             TreeNodeCollection tn;
-            bool Loop1;
+            bool FirstSegment;
 
             s = localPath.DriveDir;
             tn = treeViewLocal.Nodes;
-            Loop1 = true;
+            FirstSegment = true;
             while (s != "")
             {
                 i = s.IndexOf("\\");
-                if (Loop1 && s.StartsWith("/"))
+                if (FirstSegment && s.StartsWith("/"))
                 {
                     i = 0; // Mono's drive "/" is the first segment
                 }
                 if (i >= 0)
                 {
-                    if (Loop1)
+                    if (FirstSegment)
                     {
                         n = s.Substring(0, i + 1);
-                        Loop1 = false;
+                        FirstSegment = false;
                     }
                     else
                     {
