@@ -10,9 +10,9 @@ using ZenteRex;
 namespace FtpControl.Tests
 {
     /// <summary>
-    /// One test for each job of the control, run against the target stand-in.
+    /// One test for each feature of the control, run against the target stand-in.
     /// </summary>
-    public class JobTests
+    public class FeatureTests
     {
         static readonly DateTime Stamp = new DateTime(2024, 3, 15, 13, 45, 30);
 
