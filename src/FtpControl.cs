@@ -1164,11 +1164,6 @@ namespace ZenteRex
                     }
                     else
                     {
-                        if (this.CmdStream != null)
-                        {
-                            CmdStream.Close();
-                            CmdStream = null;
-                        }
                         SetAutoState((int)DataBuf.ReqRsp, "");
                     }
                     break;
@@ -1189,9 +1184,6 @@ namespace ZenteRex
                     string s = this.CmdStream.ReadLine();
                     if (s == null)
                     {
-                        CmdStream.Close();
-                        CmdStream = null;
-                        StateMachine = 0;
                         SetAutoState(AUTO_RESULT_DONE, "");
                         break;
                     }
